@@ -28,13 +28,15 @@ while (Console.ReadLine() is { } line)
 // A one-button alert is shown and closed with its button; a two-button one waits for the next line.
 void Run(Action action)
 {
-    loop.Run(action, () => navigation?.CurrentPage.Alert != null);
+    loop.Run(action, Waiting);
     while (navigation.CurrentPage is { Alert: { Accept: null } alert } page)
     {
         Console.WriteLine($"** {alert.Title}: {alert.Message} [{alert.Cancel}]");
-        loop.Run(() => page.AnswerAlert(false), () => navigation.CurrentPage.Alert != null);
+        loop.Run(() => page.AnswerAlert(false), Waiting);
     }
 }
+
+bool Waiting() => navigation.CurrentPage.Alert != null;
 
 void Show()
 {

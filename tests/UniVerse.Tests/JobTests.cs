@@ -27,7 +27,7 @@ public sealed class JobTests : IDisposable
 
     void Start() => Do(() => _app = MauiProgram.CreateMauiApp());
 
-    void Do(Action action) => _loop.Run(action, () => _app != null && Page.Alert != null);
+    void Do(Action action) => _loop.Run(action, () => Page.Alert != null);
 
     static IEnumerable<Element> All(Element element) => element.LogicalChildren.SelectMany(child => All(child).Prepend(child));
 
