@@ -192,7 +192,8 @@ public sealed class JobTests : IDisposable
     [Fact]
     public void RecordingAnExpenseListsItAndTotalsAllButThisMonthOnlyInTheLargeFigure()
     {
-        Do(() => _app.Services.GetRequiredService<DatabaseService>().SaveBudgetAsync(new Budget { Description = "Eski", Amount = 50, Date = DateTime.Now.AddMonths(-1) }));
+        var earlier = new Budget { Description = "Eski", Amount = 50, Date = DateTime.Now.AddMonths(-1) };
+        Task.Run(() => _app.Services.GetRequiredService<DatabaseService>().SaveBudgetAsync(earlier)).Wait();
         Click("BÜTÇE TAKİP SİSTEMİ");
         AddExpense("", "10");
         Answer("HATA", "Açıklama ve tutar boş olamaz!", false);
