@@ -51,8 +51,7 @@ public partial class RecipePage : ContentPage
 
     void OnRecipeTapped(object sender, EventArgs e)
     {
-        var element = sender as VisualElement;
-        var recipe = element?.BindingContext as Recipe;
+        var recipe = (sender as VisualElement)?.BindingContext as Recipe;
         if (recipe != null)
         {
             DetailTitle.Text = recipe.Name;
